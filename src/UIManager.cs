@@ -78,7 +78,7 @@ public class UIManager : MonoBehaviour
 	private int lastScore = 0;
 
 	// unlock keys and lock hints per bear, indexed by bear number
-	private static readonly string[] bearUnlockKeys = { "", "PolarUnlock", "PandaUnlock", "BoxingUnlock", "TeddyUnlock", "FighterUnlock", "SuperUnlock", "NinjaUnlock" };
+	public static readonly string[] bearUnlockKeys = { "", "PolarUnlock", "PandaUnlock", "BoxingUnlock", "TeddyUnlock", "FighterUnlock", "SuperUnlock", "NinjaUnlock" };
 	private static readonly string[] bearLockTexts = { "", "score 20 pts", "or score 50 pts", "or score 100 pts", "", "", "", "" };
 
 	[DllImport("__Internal")]
