@@ -396,13 +396,13 @@ public class UIManager : MonoBehaviour
 
 	public void bearSelected(int bear)
 	{
-		UIselectedBear = bear;
 		GameObject[] bears = { brownBear, polarBear, pandaBear, boxingBear, teddyBear, fighterBear, superBear, ninjaBear };
 		// Out-of-range indices are ignored; the valid range is 0 to 7. Reselecting the bear
 		// already shown also returns early, so the lock UI and highlight are left as they are.
 		if (bear < 0 || bear >= bears.Length || bears [bear].activeSelf) {
 			return;
 		}
+		UIselectedBear = bear;
 
 		// show only the chosen bear
 		for (int i = 0; i < bears.Length; i++) {

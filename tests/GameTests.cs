@@ -110,9 +110,10 @@ public class GameTests {
 	[Fact]
 	public void ABearOutsideZeroToSevenIsIgnored () {
 		Program.Load (1);
-		Run ("UI bearSelected 8", "UI bearSelected -1");
-		Assert.True (Find ("brownBear").activeSelf);
-		Assert.Equal (-165f, Find ("selectionHighlight").transform.localPosition.x);
+		Run ("UI bearSelected 2", "UI bearSelected 8", "UI bearSelected -1", "UI animateTitle");
+		Assert.True (Find ("pandaBear").activeSelf);
+		Assert.Equal (125f, Find ("selectionHighlight").transform.localPosition.x);
+		Assert.Contains ("Store: purchase PandaUnlock", output.ToString ());
 	}
 
 	[Fact]
