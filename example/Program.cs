@@ -74,10 +74,14 @@ public static class Program {
 			AddSalmon ("SalmonRight", 10f, 180f, -8f, splashEffect);
 		}
 
-		foreach (string message in new[] { "Awake", "Start" }) {
-			foreach (GameObject go in GameObject.live.ToArray ()) {
-				go.SendMessage (message, null, SendMessageOptions.DontRequireReceiver);
-			}
+		SendToAll ("Awake");
+		SendToAll ("Start");
+	}
+
+	// The engine's own calls: to every object of the level that has the method.
+	static void SendToAll (string message) {
+		foreach (GameObject go in GameObject.live.ToArray ()) {
+			go.SendMessage (message, null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -98,9 +102,7 @@ public static class Program {
 	// Each fixed step: FixedUpdate on every object, then every Rigidbody2D moves under gravity.
 	public static void Step (int steps) {
 		for (int i = 0; i < steps; i++) {
-			foreach (GameObject go in GameObject.live.ToArray ()) {
-				go.SendMessage ("FixedUpdate", null, SendMessageOptions.DontRequireReceiver);
-			}
+			SendToAll ("FixedUpdate");
 			foreach (Rigidbody2D body in GameObject.live.SelectMany (go => go.GetComponents<Rigidbody2D> ())) {
 				body.velocity.y -= 9.81f * Time.fixedDeltaTime;
 				body.transform.position += (Vector3)body.velocity * Time.fixedDeltaTime;
