@@ -27,8 +27,10 @@ public static class Program {
 		return GameObject.live.Find (go => go.name == name);
 	}
 
-	// A new set of objects wired into UIManager's fields, then Awake, then Start on each.
+	// OnDestroy on the old level's objects; a new set of objects wired into UIManager's fields,
+	// then Awake, then Start on each.
 	public static void Load (int level) {
+		SendToAll ("OnDestroy");
 		GameObject.live.Clear ();
 		Application.loadedLevel = level;
 		Application.levelToLoad = -1;

@@ -172,8 +172,8 @@ public class UIManager : MonoBehaviour
 		if (PlayerPrefs.GetInt ("ShowAdButton", 0) == 1) {
 			// The score and sound buttons move outward to make room for the no-ads button. Both
 			// take their y value from the score button.
-			highScoreButton.transform.localPosition = new Vector2 (-210f, highScoreButton.transform.position.y);
-			soundButton.transform.localPosition = new Vector2 (210f, highScoreButton.transform.position.y);
+			highScoreButton.transform.localPosition = new Vector2 (-210f, highScoreButton.transform.localPosition.y);
+			soundButton.transform.localPosition = new Vector2 (210f, highScoreButton.transform.localPosition.y);
 			noAdsButton.SetActive (true);
 			// Clearing the flag here means the button appears on just one results screen per ad.
 			PlayerPrefs.SetInt ("ShowAdButton", 0);
@@ -496,7 +496,7 @@ public class UIManager : MonoBehaviour
 				signInWindow.SetActive (true);
 			}
 		} else {
-			if (type == 0) {
+			if (!isAchievementButton) {
 				highScoreButton.GetComponent<Image> ().color = new Color (1f, 1f, 1f);
 			} else {
 				achievementButton.GetComponent<Image> ().color = new Color (1f, 1f, 1f);
@@ -517,6 +517,13 @@ public class UIManager : MonoBehaviour
 		// through it.
 		PlayGamesPlatform.Activate ();
 		Social.localUser.Authenticate (ProcessAuthentication);
+	}
+
+	void OnDestroy()
+	{
+		if (interstitial != null) {
+			interstitial.Destroy ();
+		}
 	}
 
 	void loadAd()

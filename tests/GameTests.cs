@@ -147,6 +147,11 @@ public class GameTests {
 	public void ResultsSaveTheBestUnlockBearsAndShowTheNoAdsButtonOnce () {
 		PlayerPrefs.SetInt ("ShowAdButton", 1);
 		Program.Load (2);
+		// the score button sits 40 above its row, which is not at the origin
+		Transform scoreButton = Find ("highScoreButton").transform;
+		Find ("botButs").transform.localPosition = new Vector3 (0f, -300f, 0f);
+		scoreButton.parent = Find ("botButs").transform;
+		scoreButton.localPosition = new Vector3 (0f, 40f, 0f);
 		Run ("UI showUIButtons 57");
 		Assert.True (Find ("replayButton").activeSelf);
 		Assert.Equal ("BEST 57", Find ("bestScore").GetComponent<Text> ().text);
@@ -155,7 +160,8 @@ public class GameTests {
 		Assert.Equal (0, PlayerPrefs.GetInt ("BoxingUnlock", 0));
 		Assert.Equal ("Panda Bear Unlocked!", Find ("complimentText").GetComponent<Text> ().text);
 		Assert.True (Find ("noAdsButton").activeSelf);
-		Assert.Equal (-210f, Find ("highScoreButton").transform.localPosition.x);
+		Assert.Equal (new Vector3 (-210f, 40f, 0f), scoreButton.localPosition);
+		Assert.Equal (new Vector3 (210f, 40f, 0f), Find ("soundButton").transform.localPosition);
 		Assert.Equal (0, PlayerPrefs.GetInt ("ShowAdButton", 1));
 		Assert.DoesNotContain ("LEADERBOARD_ID", output.ToString ());
 
