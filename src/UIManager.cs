@@ -185,27 +185,27 @@ public class UIManager : MonoBehaviour
 			PlayerPrefs.SetInt ("BestScore", Score);
 			if (Social.localUser.authenticated) {
 				const string leaderboardId = "LEADERBOARD_ID";
-				const string oneHundredAchievement = "ACHIEVEMENT_ID_150";
-				const string fiftyAchievement = "ACHIEVEMENT_ID_100";
-				const string twentyAchievement = "ACHIEVEMENT_ID_50";
-				const string tenAchievement = "ACHIEVEMENT_ID_20";
-				const string oneAchievement = "ACHIEVEMENT_ID_10";
+				const string oneHundredFiftyAchievement = "ACHIEVEMENT_ID_150";
+				const string oneHundredAchievement = "ACHIEVEMENT_ID_100";
+				const string fiftyAchievement = "ACHIEVEMENT_ID_50";
+				const string twentyAchievement = "ACHIEVEMENT_ID_20";
+				const string tenAchievement = "ACHIEVEMENT_ID_10";
 				// The checks cascade without else, so a score of 120 reports the 100, 50, 20 and
 				// 10 point achievements together.
 				if (Score > 149) {
-					Social.ReportProgress (oneHundredAchievement, 100f, (success) => { });
+					Social.ReportProgress (oneHundredFiftyAchievement, 100f, (success) => { });
 				}
 				if (Score > 99) {
-					Social.ReportProgress (fiftyAchievement, 100f, (success) => { });
+					Social.ReportProgress (oneHundredAchievement, 100f, (success) => { });
 				}
 				if (Score > 49) {
-					Social.ReportProgress (twentyAchievement, 100f, (success) => { });
+					Social.ReportProgress (fiftyAchievement, 100f, (success) => { });
 				}
 				if (Score > 19) {
-					Social.ReportProgress (tenAchievement, 100f, (success) => { });
+					Social.ReportProgress (twentyAchievement, 100f, (success) => { });
 				}
 				if (Score > 9) {
-					Social.ReportProgress (oneAchievement, 100f, (success) => { });
+					Social.ReportProgress (tenAchievement, 100f, (success) => { });
 				}
 				Social.ReportScore(Score, leaderboardId, success => {
 					Debug.Log(success ? "Reported score successfully" : "Failed to report score");
