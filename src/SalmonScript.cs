@@ -42,7 +42,7 @@ public class SalmonScript : MonoBehaviour {
 		if (complimentSalmon == true) {
 			// Counts down in fixed steps from 0.9, so normal game speed returns after about 0.9
 			// seconds of physics time.
-			complimentTime -= 1 * Time.fixedDeltaTime;
+			complimentTime -= Time.fixedDeltaTime;
 
 			if (complimentTime <= 0) {
 				// Keeps setting timeScale to 1 on every later step until the fish is destroyed.
